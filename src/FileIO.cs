@@ -1,0 +1,21 @@
+using UnityEngine;
+
+/*
+ * FileIO is a handy class to have for reading simple text files.
+ */
+public class FileIO
+{
+    static string basepath = string.Empty;
+    
+    public static string ReadFromFile(string filename) {
+        string path = basepath + filename;
+        TextAsset file = (TextAsset) Resources.Load( path, typeof(TextAsset) );
+        return ReadFromFile( file );
+    }
+    
+    public static string ReadFromFile(TextAsset file) {
+        // A missing file is logged, then reading its text still throws.
+        if( ! file ) Debug.LogError( "missing txt file." );
+        return file.text;
+    }
+}

@@ -1,0 +1,155 @@
+using UnityEngine;
+using System;
+using System.Text;
+
+
+/// <summary>
+/// Plain data form of an overworld item. ItemSlot, Type and Bonus hold the integer values of the
+/// Slot, ItemType and ItemBonus enums, as filled in by ItemBehavior.ConvertToItem.
+/// </summary>
+[System.Serializable]
+public class Item
+{
+    public Item() { }
+    public string Key { get; set;}
+    public string ItemName { get; set;}
+    public int ItemSlot { get; set;}
+    public int Type { get; set;}
+    public int Bonus { get; set;}
+    public int Value { get; set;}
+    public int Cost { get; set; }
+    public int BaseValue { get; set; }
+    /// <summary>
+    /// Builds the display name from Type and ItemSlot. Type 1 is healing, 2 strength, 3 wealth, and
+    /// slots run 1 to 4. Any other pair returns an empty string, not null.
+    /// </summary>
+    public string ConstructName()
+    {
+        StringBuilder sb = new StringBuilder();
+        
+        // Cases are matched by value, so their order here does not matter. Type 3 with slot 2
+        // gives "Crown of Wealth".
+        switch(Type)
+        {
+        case 3: //Wealth Items
+            switch(ItemSlot)
+            {
+            case 1:
+                sb.Append("Brooch of Wealth");
+                break;
+            case 2:
+                sb.Append("Crown of Wealth");
+                break;
+            case 3:
+                sb.Append("Hammer of Wealth");
+                break;
+            case 4:
+                sb.Append("Shield of Wealth");
+                break;
+            }
+            break;
+        case 1: //Healing Items
+            switch(ItemSlot)
+            {
+            case 1:
+                sb.Append("Ring of Healing");
+                break;
+            case 2:
+                sb.Append("Helmet of Healing");
+                break;
+            case 3:
+                sb.Append("Axe of Healing");
+                break;
+            case 4:
+                sb.Append("Shield of Healing");
+                break;
+            }
+            break;
+        case 2: //Strength Items
+            switch(ItemSlot)
+            {
+            case 1:
+                sb.Append("Locket of Strength");
+                break;
+            case 2:
+                sb.Append("Armor of Strength");
+                break;
+            case 3:
+                sb.Append("Sword of Strength");
+                break;
+            case 4:
+                sb.Append("Shield of Strength");
+                break;
+            }
+            break;
+        }
+
+        return sb.ToString();
+    }
+    
+}
+
+//Helper class to attach to each item on the overworld
+public class ItemBehavior : MonoBehaviour 
+{
+    
+    public string itemName; //Name of the item
+    public Slot slot;
+    public ItemBonus bonus;
+    public ItemType itemType;
+    public int value;
+    public int cost;
+    public int baseValue;
+    private InventoryController invController;
+    private StoreController storeController;
+
+    public string GetItemName()
+	{
+
+		return itemName;
+	}
+
+    /// <summary>
+    /// Looks up the controller on first use and caches it. A missing tagged object throws here
+    /// rather than returning null.
+    /// </summary>
+    private StoreController GetStoreController()
+    {
+        return storeController ?? (storeController = GameObject.FindGameObjectWithTag("OverworldController").GetComponent<StoreController>());
+    }
+
+    private InventoryController GetInventoryController()
+    {
+        return invController ?? (invController = GameObject.FindGameObjectWithTag("OverworldController").GetComponent<InventoryController>());
+    }
+
+    /// <summary>
+    /// Both the inventory and store descriptions are refreshed, and only the store records the
+    /// selection.
+    /// </summary>
+    public void Clicked()
+    {
+        GetInventoryController().UpdateDescription(itemName, bonus, itemType, value);
+        GetStoreController().UpdateDescription(itemName, bonus, itemType, value);
+        GetStoreController().SetItemSelected(this);
+    }
+    public void Equipped(Slot s)
+    {
+        Debug.Log("equipping "+s.ToString()+" ItemBehavior");
+        GetInventoryController().Equipped(this, s);
+    }
+    
+    public void Unequipped(Slot s)
+    {
+        GetInventoryController().Unequipped(this, s);
+    }
+
+    /// <summary>
+    /// Enum fields are cast to int to fit Item. ItemName keeps the inspector name, not the one from
+    /// ConstructName.
+    /// </summary>
+    public Item ConvertToItem()
+    {
+        return new Item() { ItemName = itemName, ItemSlot = (int)slot, Bonus = (int)bonus, Type = (int)itemType, Value = value, BaseValue = baseValue, Cost = cost };
+    }
+}

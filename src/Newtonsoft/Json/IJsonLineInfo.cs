@@ -1,0 +1,14 @@
+namespace Newtonsoft.Json
+{
+  public interface IJsonLineInfo
+  {
+    /// <summary>
+    /// LineNumber and LinePosition carry meaning only when this returns true.
+    /// </summary>
+    bool HasLineInfo();
+
+    int LineNumber { get; }
+
+    int LinePosition { get; }
+  }
+}

@@ -1,0 +1,6 @@
+using Newtonsoft.Json.Serialization;
+using Newtonsoft.Json.Utilities;
+
+namespace Newtonsoft.Json.ObservableSupport
+{
+}
