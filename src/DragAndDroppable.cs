@@ -106,13 +106,12 @@ public class DragAndDroppable : UIDragDropItem
                         {
                             item.Unequipped(Slot.Jewelry);
                             itemInContainerBehavior.Equipped(Slot.Jewelry);
-                            // mParent here carries an equipment tag such as "JewelrySlot", so its
-                            // first three characters never equal "INV" and this inventory sync
-                            // does not run.
-                            if (mParent.tag.Substring(0, 3).Equals("INV"))
+                            // The item landed in mTrans.parent; when that is a backpack slot
+                            // ("INV" and its number) the saved backpack and equipment are synced.
+                            if (mTrans.parent.tag.Substring(0, 3).Equals("INV"))
                             {
                                 var pos = int.Parse(mTrans.parent.tag.Substring(3));
-                                inventoryController.SwapEquipmentForItem(item.ConvertToItem(), Slot.Weapon,
+                                inventoryController.SwapEquipmentForItem(item.ConvertToItem(), Slot.Jewelry,
                                     itemInContainerBehavior.ConvertToItem(),
                                     pos);
                             }
@@ -121,10 +120,10 @@ public class DragAndDroppable : UIDragDropItem
                         {
                             item.Unequipped(Slot.Armor);
                             itemInContainerBehavior.Equipped(Slot.Armor);
-                            if (mParent.tag.Substring(0, 3).Equals("INV"))
+                            if (mTrans.parent.tag.Substring(0, 3).Equals("INV"))
                             {
                                 var pos = int.Parse(mTrans.parent.tag.Substring(3));
-                                inventoryController.SwapEquipmentForItem(item.ConvertToItem(), Slot.Weapon,
+                                inventoryController.SwapEquipmentForItem(item.ConvertToItem(), Slot.Armor,
                                     itemInContainerBehavior.ConvertToItem(), pos);
                             }
                         }
@@ -132,7 +131,7 @@ public class DragAndDroppable : UIDragDropItem
                         {
                             item.Unequipped(Slot.Weapon);
                             itemInContainerBehavior.Equipped(Slot.Weapon);
-                            if (mParent.tag.Substring(0, 3).Equals("INV"))
+                            if (mTrans.parent.tag.Substring(0, 3).Equals("INV"))
                             {
                                 var pos = int.Parse(mTrans.parent.tag.Substring(3));
                                 inventoryController.SwapEquipmentForItem(item.ConvertToItem(), Slot.Weapon,
@@ -143,7 +142,7 @@ public class DragAndDroppable : UIDragDropItem
                         {
                             item.Unequipped(Slot.Shield);
                             itemInContainerBehavior.Equipped(Slot.Shield);
-                            if (mParent.tag.Substring(0, 3).Equals("INV"))
+                            if (mTrans.parent.tag.Substring(0, 3).Equals("INV"))
                             {
                                 var pos = int.Parse(mTrans.parent.tag.Substring(3));
                                 inventoryController.SwapEquipmentForItem(item.ConvertToItem(), Slot.Shield,

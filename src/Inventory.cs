@@ -585,7 +585,7 @@ public class Inventory : MonoBehaviour {
 	// Get how much gold they have accumulated.
 	public int GetGold()
 	{
-		return 99999999;
+		return gold;
 	}
 
 	// Add gold to the total.

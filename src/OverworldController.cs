@@ -78,6 +78,8 @@ public class OverworldController : MonoBehaviour
 
         if (PlayerPrefs.HasKey("SEEN_QUEST_DESCRIPTION"))
             questDescription.SetActive(false);
+        else
+            TweenQuestDescription();
     }
 
     /// <summary>

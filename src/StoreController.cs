@@ -82,13 +82,13 @@ public class StoreController : MonoBehaviour
                         item.ItemSlot = slots[UnityEngine.Random.Range(0, slots.Length)];
                         item.Type = 2;
                     }
-                    if (item.Type == 2)
+                    else if (item.Type == 2)
                     {
                         int[] slots = new int[] { 2, 1, 4, 3 };
                         item.ItemSlot = slots[UnityEngine.Random.Range(0, slots.Length)];
                         item.Type = 3;
                     }
-                    if (item.Type == 3)
+                    else if (item.Type == 3)
                     {
                         int[] slots = new int[] { 2, 1, 4 };
                         item.ItemSlot = slots[UnityEngine.Random.Range(0, slots.Length)];
