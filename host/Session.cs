@@ -95,7 +95,7 @@ namespace Host
                 return e.Message;
             }
             Settle();
-            return Show();
+            return Engine.quitRequested ? Show() + Environment.NewLine + "(the game quit)" : Show();
         }
 
         private class CommandException : Exception
@@ -173,15 +173,22 @@ namespace Host
 
         /// <summary>
         /// Runs frames until no coroutine of the scripts runs, for at least 1 s and at most 30 s of
-        /// game time.
+        /// game time; a scene that loads meanwhile gets its own second.
         /// </summary>
         private static void Settle()
         {
             float t = 0f;
-            while (!Engine.quitRequested && t < maxSettle && (t < minSettle || Engine.runningCoroutines > 0))
+            float until = minSettle;
+            int loads = Engine.levelLoads;
+            while (!Engine.quitRequested && t < maxSettle && (t < until || Engine.runningCoroutines > 0))
             {
                 Engine.Frame();
                 t += Engine.frameTime;
+                if (loads != Engine.levelLoads)
+                {
+                    loads = Engine.levelLoads;
+                    until = t + minSettle;
+                }
             }
         }
 

@@ -30,6 +30,11 @@ namespace UnityEngine
         /// </summary>
         public static bool quitRequested { get; internal set; }
 
+        /// <summary>
+        /// How many scenes have been loaded.
+        /// </summary>
+        public static int levelLoads { get; private set; }
+
         public static IReadOnlyList<GameObject> Objects
         {
             get { return objects; }
@@ -180,6 +185,7 @@ namespace UnityEngine
                 }
             }
             loadedLevelName = level;
+            levelLoads++;
             building = true;
             try
             {
