@@ -142,6 +142,7 @@ namespace Host
             Make("Dialogue1", "Dialogue1").AddComponent<NGuiUILabel>().text = "Welcome! Equip items, visit the shop, then enter the dungeon.";
             GameObject quest = Make("QuestDescription", null, null, 0f, 3.5f);
             quest.AddComponent<NGuiUILabel>().text = "Quest: clear the dungeon.";
+            quest.AddComponent<UI2DSprite>();
             overworld.questDescription = quest;
             Make("SELECTED", "SELECTED").AddComponent<UI2DSprite>();
 
