@@ -13,6 +13,7 @@ namespace Host
     {
         private const float minSettle = 1f;
         private const float maxSettle = 30f;
+        private const float afterCoroutines = 0.3f;
         private const float swipeLength = 200f;
 
         private static readonly Dictionary<string, KeyCode> keys = new Dictionary<string, KeyCode>
@@ -172,22 +173,27 @@ namespace Host
         }
 
         /// <summary>
-        /// Runs frames until no coroutine of the scripts runs, for at least 1 s and at most 30 s of
-        /// game time; a scene that loads meanwhile gets its own second.
+        /// Runs frames until no coroutine of the scripts has run for a moment (so the last label
+        /// tweens end), for at least 1 s and at most 30 s of game time; a scene that loads meanwhile
+        /// gets its own second.
         /// </summary>
         private static void Settle()
         {
             float t = 0f;
             float until = minSettle;
             int loads = Engine.levelLoads;
-            while (!Engine.quitRequested && t < maxSettle && (t < until || Engine.runningCoroutines > 0))
+            while (!Engine.quitRequested && t < maxSettle && t < until)
             {
                 Engine.Frame();
                 t += Engine.frameTime;
                 if (loads != Engine.levelLoads)
                 {
                     loads = Engine.levelLoads;
-                    until = t + minSettle;
+                    until = Math.Max(until, t + minSettle);
+                }
+                if (Engine.runningCoroutines > 0)
+                {
+                    until = Math.Max(until, t + afterCoroutines);
                 }
             }
         }
