@@ -1,7 +1,5 @@
 // Stand-in for the Unity engine's built-in components and assets. Nothing is drawn: renderers,
 // particle systems and animators keep what was set or played so the host can show it.
-using System.Collections.Generic;
-
 namespace UnityEngine
 {
     public class Sprite : Object
@@ -80,21 +78,16 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        private readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
-
         /// <summary>
         /// The last trigger set, which the host shows as the animation state.
         /// </summary>
         public string lastTrigger { get; private set; }
 
+        /// <summary>
+        /// Nothing is animated, so a bool parameter changes nothing shown.
+        /// </summary>
         public void SetBool(string name, bool value)
         {
-            bools[name] = value;
-        }
-
-        public bool GetBool(string name)
-        {
-            return bools.TryGetValue(name, out bool value) && value;
         }
 
         public void SetTrigger(string name)
