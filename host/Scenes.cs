@@ -147,7 +147,7 @@ namespace Host
             Make("SELECTED", "SELECTED").AddComponent<UI2DSprite>();
 
             GameObject inventoryPanel = Make("InventoryPanel");
-            inventoryPanel.AddComponent<EnabledSetInventory>();
+            var refreshInventory = inventoryPanel.AddComponent<EnabledSetInventory>();
             string[] equipment = { "JewelrySlot", "ArmorSlot", "WeaponSlot", "ShieldSlot" };
             for (int i = 0; i < equipment.Length; i++)
             {
@@ -165,7 +165,7 @@ namespace Host
             }
 
             GameObject shopPanel = Make("ShopPanel");
-            shopPanel.AddComponent<EnabledSetShopItems>();
+            var refreshShop = shopPanel.AddComponent<EnabledSetShopItems>();
             for (int n = 1; n <= 4; n++)
             {
                 Slot("SHOP" + n, 0, shopPanel.transform, -3f + 2f * (n - 1), 1f);
@@ -177,10 +177,9 @@ namespace Host
             Button("BuyButton", store.AttemptPurchase, shopPanel.transform);
             Button("SellButton", store.AttemptSell, shopPanel.transform);
             Button("AddGoldButton", store.AddGold, shopPanel.transform);
-            shopPanel.SetActive(false);
 
-            Tab("InventoryTab", true, inventoryPanel, inventoryController.ResetDescriptionAndSelectedItem);
-            Tab("ShopTab", false, shopPanel, store.ResetDescriptionAndSelectedItem);
+            Tab("InventoryTab", true, refreshInventory, inventoryController.ResetDescriptionAndSelectedItem);
+            Tab("ShopTab", false, refreshShop, store.ResetDescriptionAndSelectedItem);
 
             Button("DungeonButton", Make("Dungeon").AddComponent<LoadLevel>().LoadDungeonScene);
 
@@ -212,14 +211,23 @@ namespace Host
             slot.AddComponent<SlotBehavior>().position = position;
         }
 
-        private static void Tab(string name, bool on, GameObject panel, EventDelegate.Callback resetDescription)
+        /// <summary>
+        /// A tab as NGUI's UIToggledComponents wires it: turning it on or off shows or hides its
+        /// panel and turns the panel's refresh component on or off (so it gets OnEnable while the
+        /// tab is UIToggle.current). The panel's objects stay active.
+        /// </summary>
+        private static void Tab(string name, bool on, MonoBehaviour refresh, EventDelegate.Callback resetDescription)
         {
             var toggle = Make(name).AddComponent<UIToggle>();
             toggle.group = 1;
             toggle.startsActive = on;
+            var panel = refresh.gameObject.AddComponent<TabPanel>();
+            panel.shown = on;
+            refresh.enabled = on;
             EventDelegate.Add(toggle.onChange, () =>
             {
-                panel.SetActive(toggle.value);
+                panel.shown = toggle.value;
+                refresh.enabled = toggle.value;
                 resetDescription();
             });
         }
@@ -311,6 +319,32 @@ namespace Host
             CommonObjects();
             Label("Winner", "You won! The next quest is harder.");
             Button("ContinueButton", Make("WinScene").AddComponent<WinSceneController>().LoadOverworld);
+        }
+    }
+
+    /// <summary>
+    /// A panel that a tab hides, as NGUI hides a panel's widgets: what lies under a hidden one is
+    /// not shown and cannot be clicked, though it stays active.
+    /// </summary>
+    public class TabPanel : MonoBehaviour
+    {
+        public bool shown = true;
+
+        public static bool Shows(GameObject go)
+        {
+            if (!go.activeInHierarchy)
+            {
+                return false;
+            }
+            for (Transform t = go.transform; t != null; t = t.parent)
+            {
+                TabPanel panel = t.GetComponent<TabPanel>();
+                if (panel != null && !panel.shown)
+                {
+                    return false;
+                }
+            }
+            return true;
         }
     }
 }

@@ -145,11 +145,11 @@ namespace Host
         }
 
         /// <summary>
-        /// An active object by name, else by tag; a slot stands for the item in it.
+        /// A shown object by name, else by tag; a slot stands for the item in it.
         /// </summary>
         private static GameObject Find(string name)
         {
-            GameObject found = Engine.Objects.FirstOrDefault(go => go.name == name && go.activeInHierarchy) ?? GameObject.FindGameObjectWithTag(name);
+            GameObject found = Engine.Objects.FirstOrDefault(go => go.name == name && TabPanel.Shows(go)) ?? Engine.Objects.FirstOrDefault(go => go.CompareTag(name) && TabPanel.Shows(go));
             if (found == null)
             {
                 throw new CommandException("nothing called '" + name + "' is shown");
@@ -206,7 +206,7 @@ namespace Host
         {
             var text = new StringBuilder();
             text.AppendLine("== " + Application.loadedLevelName + " ==");
-            List<GameObject> shown = Engine.Objects.Where(go => go.activeInHierarchy).ToList();
+            List<GameObject> shown = Engine.Objects.Where(TabPanel.Shows).ToList();
             foreach (GameObject go in shown)
             {
                 var label = go.GetComponent<NGuiUILabel>();

@@ -502,10 +502,8 @@ public class CombatController : MonoBehaviour
 				playerQueueCards = new Card[playerActionQueue.totalActions];
 				for (int i = 0; i < playerActionQueue.totalActions; i++) {
 					Card newCard = Instantiate(actionQueueCardPrefab, Vector3.zero, Quaternion.identity) as Card;
-					// Slot 0 sits well apart from the other slots, which are spaced 0.6 units
-					// apart.
 					if (i == 0) {
-						newCard.transform.position = -12.7f * Vector3.right + 5.4f * Vector3.up + 0.6f * i * Vector3.right;
+						newCard.transform.position = -3.3f * Vector3.right + 5.4f * Vector3.up + 0.6f * i * Vector3.right;
 					} else {
 						newCard.transform.position = -3.3f * Vector3.right + 5.4f * Vector3.up + 0.6f * i * Vector3.right;
 					}
@@ -744,9 +742,10 @@ public class CombatController : MonoBehaviour
 				bool wonGame;
 				enemyController.AdvanceToNextDungeonLevel(out wonGame);
 				if (inventory != null) {
-					// player.gold is added to the persistent inventory at the end of a run. The
+					// player.gold is banked in the persistent inventory and starts again from 0. The
 					// HUD shows the two added together while the fight is running.
 					inventory.AddGold(player.gold);
+					player.gold = 0;
 					var goog = GameObject.FindGameObjectWithTag("SNSGooglePlay").GetComponent<SNSGooglePlay>();
 					goog.PostToLeaderboard(SNSLeaderboard.MostGold, inventory.GetGold());
 					if (enemyController.currentDungeon == DungeonLevel.Graveyard) { //achievement for killing green dragon

@@ -44,6 +44,7 @@ namespace Tests
             using (var game = new Game(2))
             {
                 game.Run("click StartButton");
+                Assert.Contains("QueueCard(Clone) (-3.30, 5.40) basedamage_1", game.Screen);
                 Assert.Contains("QueueCard(Clone) (-2.70, 5.40) (none)", game.Screen);
                 game.Run("tap -2 -2.829");
                 Assert.Contains("QueueCard(Clone) (-2.70, 5.40) potion_1", game.Screen);
@@ -86,10 +87,13 @@ namespace Tests
                 Assert.Equal("Round 2", game.Label("Round"));
                 Assert.Equal("1", game.Label("RoundCount"));
                 game.PlayTurns(20, "Dungeon: Cave");
+                Assert.Equal(("38", 38), (game.Label("PlayerGold"), PlayerPrefs.GetInt("GOLD")));
                 Assert.Contains("Environment/CaveTiles", game.Screen);
                 Assert.DoesNotContain("TutorialTiles", game.Screen);
                 Assert.Equal("Round 1", game.Label("Round"));
                 Assert.Equal("6/6", game.Label("EnemyHP"));
+                game.PlayTurns(20, "Round: Round 2");
+                Assert.Equal(("54", 38), (game.Label("PlayerGold"), PlayerPrefs.GetInt("GOLD")));
                 game.Restart();
                 Assert.Equal(1, PlayerPrefs.GetInt("COMBAT_DUNGEON"));
             }

@@ -142,11 +142,16 @@ namespace Tests
         [Fact]
         public void TheInventoryTabRebuildsTheBackpackIconsReadyToSelect()
         {
-            using (var game = new Game(Saved(Pack(0, "Locket of Strength", 1, 2, 2, 2))))
+            using (var game = new Game(Saved(Pack(0, "Locket of Strength", 1, 2, 2, 2), Equip("ARMOR", "Armor of Strength", 2, 1, 2, 50), Key("GOLD", 1000))))
             {
-                game.Run("click StartButton", "click ShopTab", "click InventoryTab", "click INV1");
-                Assert.Equal("INV1:item_j_necklace_blue", Icons(game));
+                game.Run("click StartButton", "click ShopTab", "click SHOP2", "click InventoryTab");
+                Assert.Equal("nothing called 'SHOP2' is shown", game.Run("click SHOP2"));
+                game.Run("click INV1");
+                Assert.Equal("ArmorSlot:item_a_chest_red INV1:item_j_necklace_blue", Icons(game));
                 Assert.Equal("Locket of Strength", game.Label("InvDesc1"));
+                game.Run("click ArmorSlot", "click ShopTab", "click SHOP2", "click BuyButton");
+                Assert.Equal("700", game.Label("Gold"));
+                Assert.Contains("INV2:item_s_shield_yellow", Icons(game));
             }
         }
     }
