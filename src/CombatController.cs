@@ -872,9 +872,8 @@ public class CombatController : MonoBehaviour
 				break;
 			}
 		}
-		// The loop stops when sanityCheck reaches 10, so this also logs when exactly nine actions
-		// ran normally.
-		if (sanityCheck >= 9) {
+		// The loop stops early only when sanityCheck reaches 10.
+		if (sanityCheck >= 10) {
 			Debug.LogError("sanity check in ProcessPlayerActionQueue went too high");
 		}
 		
@@ -887,7 +886,7 @@ public class CombatController : MonoBehaviour
 		CardType currentActionType = CardType._None;
 		int currentActionValue = 0;
 		int sanityCheck = 0;
-		while(enemyActionQueue.HasActions() && ++sanityCheck < 10) {
+		while(enemyActionQueue.HasActions() && player.health > 0 && ++sanityCheck < 10) {
 			enemyActionQueue.PopAction(out currentActionType, out currentActionValue);
 			UpdateActionQueueGUI();
 			switch(currentActionType) {
@@ -902,8 +901,8 @@ public class CombatController : MonoBehaviour
 				}
 				yield return new WaitForSeconds(attackStartTweenTime + postAttackTime);
 				if (player.health <= 0) {
-					// Runs on its own coroutine, so the queue loop goes on with any remaining
-					// actions while the death sequence waits.
+					// Runs on its own coroutine; the queue loop stops at the dead player while the
+					// death sequence waits.
 					StartCoroutine(PlayerDeath());
 				}
 				break;
@@ -933,7 +932,7 @@ public class CombatController : MonoBehaviour
 				break;
 			}
 		}
-		if (sanityCheck >= 9) {
+		if (sanityCheck >= 10) {
 			Debug.LogError("sanity check in ProcessEnemyActionQueue went too high");
 		}
 		enemyActionQueue.ResetActions();

@@ -84,6 +84,9 @@ public class DragAndDroppable : UIDragDropItem
                         {
                             // Snaps the dragged item back to its origin. The early return skips
                             // the mParent refresh and grid reposition at the end of the method.
+                            // The occupant's own container check equips it again in place of the
+                            // dragged item that the checks above marked equipped.
+                            DoesContainerAcceptItem(itemInContainerBehavior, parentContainer.transform);
                             mTrans.parent = mParent;
                             AudioController.Play("Denied_01");
                             return; // no swap happened
@@ -255,7 +258,15 @@ public class DragAndDroppable : UIDragDropItem
                                         .GetComponent<StoreController>();
 
                             store.RemoveItemFromShop(pos, item.ConvertToItem());
-                            inventoryController.MoveToInventorySlot(invPos, item.ConvertToItem());
+                            if (invPos != 0)
+                            {
+                                inventoryController.MoveToInventorySlot(invPos, item.ConvertToItem());
+                            }
+                            else
+                            {
+                                inventoryController.MoveToNonInventorySlot(
+                                    mTrans.parent.tag, item.ConvertToItem());
+                            }
                         }
                     }
                 }

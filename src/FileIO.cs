@@ -14,8 +14,8 @@ public class FileIO
     }
     
     public static string ReadFromFile(TextAsset file) {
-        // A missing file is logged, then reading its text still throws.
-        if( ! file ) Debug.LogError( "missing txt file." );
+        // A missing file is logged and reads as empty text.
+        if( ! file ) { Debug.LogError( "missing txt file." ); return string.Empty; }
         return file.text;
     }
 }

@@ -92,7 +92,7 @@ public class PixelPerfectCam : MonoBehaviour
 	public void Update () 
 	{
 
-		if(_winSize.x!=Screen.width || _winSize.y!=Screen.height)
+		if(_camera && (_winSize.x!=Screen.width || _winSize.y!=Screen.height))
 		{
 			ResizeCamToTargetSize();
 		}

@@ -81,12 +81,14 @@ public class SNSGooglePlay : MonoBehaviour {
         Debug.Log("Showing achievements");
         if (!authenticated)
         {
-            // The flag and AUTH are set in the callback whether the sign-in succeeded or failed.
+            // The flag and AUTH are set in the callback only when the sign-in succeeded.
             Social.localUser.Authenticate((bool success) =>
             {
-                authenticated = true;
-                PlayerPrefs.SetString("AUTH", "yes");
-                PlayerPrefs.Save();
+                if (success) {
+                    authenticated = true;
+                    PlayerPrefs.SetString("AUTH", "yes");
+                    PlayerPrefs.Save();
+                }
                 // handle success or failure
                 Social.ShowAchievementsUI();
             });
@@ -101,13 +103,13 @@ public class SNSGooglePlay : MonoBehaviour {
         Debug.Log("Showing leaderboards");
         if (!authenticated)
         {
-            // Here the flag and AUTH are set before sign-in even starts.
-            authenticated = true;
-            PlayerPrefs.SetString("AUTH", "yes");
-            PlayerPrefs.Save();
             Social.localUser.Authenticate((bool success) =>
             {
-                
+                if (success) {
+                    authenticated = true;
+                    PlayerPrefs.SetString("AUTH", "yes");
+                    PlayerPrefs.Save();
+                }
                 // handle success or failure
                 Social.ShowLeaderboardUI();
             });

@@ -10,7 +10,8 @@ public class Screenshake : MonoBehaviour {
 
   public void Shake()
   {
-      originalPosition = transform.position;
+      // A shake that is still running keeps the rest position it saved.
+      if (shakeFinish) originalPosition = transform.position;
       shake = shakeAmount;
       shakeFinish = false;
   }

@@ -106,7 +106,7 @@ public class StoreController : MonoBehaviour
                 {
                     int diffBonus = 1;
                     minValue = maxValue + 1 + diffBonus;
-                    maxValue += maxValue - minValue + diffBonus;
+                    maxValue += maxValue - MinItemValue(item) + diffBonus;
                 }
                 // The +1 makes the upper bound inclusive.
                 item.BaseValue = UnityEngine.Random.Range(minValue, maxValue + 1);

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -131,6 +132,13 @@ namespace Tests
                 game.Restart();
                 Assert.Equal(502, PlayerPrefs.GetInt("GOLD"));
             }
+            // A helmet's 4 more HP outlast the first enemy queue; the next queue's first hit kills and ends it.
+            using (var game = new Game(OverworldTests.Saved(OverworldTests.Equip("ARMOR", "Helmet of Healing", 2, 1, 2, 4), OverworldTests.Key("COMBAT_DUNGEON", 3))))
+            {
+                game.Run("click StartButton", "click DungeonButton", "key a", "key d", "key a", "key d", "key a", "key d");
+                Assert.Contains("== overworld ==", game.Screen);
+                Assert.Single(Regex.Matches(game.Printed, "sound: Death_01"));
+            }
         }
 
         [Fact]
@@ -163,7 +171,12 @@ namespace Tests
                 for (int frame = 0; frame < 120; frame++)
                 {
                     Engine.Frame();
-                    shook |= !Camera.main.transform.position.Equals(Vector3.zero);
+                    if (!shook && !Camera.main.transform.position.Equals(Vector3.zero))
+                    {
+                        // A second hit while the camera is still shaking.
+                        Camera.main.GetComponent<Screenshake>().Shake();
+                        shook = true;
+                    }
                 }
                 Assert.True(shook);
                 Assert.Equal(Vector3.zero, Camera.main.transform.position);

@@ -54,9 +54,8 @@ namespace Tests
                         }
                         else
                         {
-                            // Spot 4 rolls from the usual maximum up; StoreController's own bounds for it
-                            // come out inverted, so only the range both readings share is checked.
-                            Assert.InRange(item.baseValue, max, 2 * max - min + 1);
+                            // Spot 4 rolls above the usual maximum, over a range as wide as the usual one less one.
+                            Assert.InRange(item.baseValue, max + 2, 2 * max - min + 1);
                         }
                         int cost = (plus ? 75 : 150) * item.baseValue * (int)Math.Ceiling(Math.Pow(1.75, item.baseValue - min)) * difficulty;
                         Assert.Equal(spot < 4 ? cost : cost * 3 / 2, item.cost);
