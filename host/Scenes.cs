@@ -64,9 +64,9 @@ namespace Host
             return go;
         }
 
-        private static NGuiUILabel Label(string name, string text = "", Transform parent = null, float x = 0f, float y = 0f)
+        private static UILabel Label(string name, string text = "", Transform parent = null, float x = 0f, float y = 0f)
         {
-            var label = Make(name, null, parent, x, y).AddComponent<NGuiUILabel>();
+            var label = Make(name, null, parent, x, y).AddComponent<UILabel>();
             label.text = text;
             return label;
         }
@@ -139,9 +139,9 @@ namespace Host
             var store = controllerObject.AddComponent<StoreController>();
             overworld.inventory = inventoryPrefab;
             overworld.honorLevelLabel = Label("HonorLevel", "", null, 0f, 4.5f);
-            Make("Dialogue1", "Dialogue1").AddComponent<NGuiUILabel>().text = "Welcome! Equip items, visit the shop, then enter the dungeon.";
+            Make("Dialogue1", "Dialogue1").AddComponent<UILabel>().text = "Welcome! Equip items, visit the shop, then enter the dungeon.";
             GameObject quest = Make("QuestDescription", null, null, 0f, 3.5f);
-            quest.AddComponent<NGuiUILabel>().text = "Quest: clear the dungeon.";
+            quest.AddComponent<UILabel>().text = "Quest: clear the dungeon.";
             quest.AddComponent<UI2DSprite>();
             overworld.questDescription = quest;
             Make("SELECTED", "SELECTED").AddComponent<UI2DSprite>();
@@ -283,13 +283,13 @@ namespace Host
             FloatingNumber("DamageNumber", 2f);
             FloatingNumber("HealNumber", -2f);
             GameObject fainted = Make("Fainted", "Fainted");
-            fainted.AddComponent<NGuiUILabel>().text = "You fainted!";
+            fainted.AddComponent<UILabel>().text = "You fainted!";
             var faint = fainted.AddComponent<TweenAlpha>();
             faint.from = 0f;
             faint.to = 1f;
             faint.ResetToBeginning();
             faint.enabled = false;
-            Make("Dialogue1", "Dialogue1").AddComponent<NGuiUILabel>().text = "Swipe to slide the cards, tap a card to queue its action.";
+            Make("Dialogue1", "Dialogue1").AddComponent<UILabel>().text = "Swipe to slide the cards, tap a card to queue its action.";
 
             Button("RestartButton", controllerObject.GetComponent<GUIController>().RestartGame);
         }
@@ -304,7 +304,7 @@ namespace Host
         private static void FloatingNumber(string tag, float x)
         {
             GameObject number = Make(tag, tag, null, x, 3.5f);
-            number.AddComponent<NGuiUILabel>().alpha = 0f;
+            number.AddComponent<UILabel>().alpha = 0f;
             var alpha = number.AddComponent<TweenAlpha>();
             alpha.to = 0f;
             alpha.enabled = false;

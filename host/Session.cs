@@ -209,7 +209,7 @@ namespace Host
             List<GameObject> shown = Engine.Objects.Where(TabPanel.Shows).ToList();
             foreach (GameObject go in shown)
             {
-                var label = go.GetComponent<NGuiUILabel>();
+                var label = go.GetComponent<UILabel>();
                 if (label != null && label.enabled && label.alpha > 0f && label.text.Length > 0)
                 {
                     text.AppendLine("  " + go.name + ": " + label.text);

@@ -11,14 +11,14 @@ public class CombatController : MonoBehaviour
 {
 	public int difficulty = 1;
 	public GameObject inventoryPrefab;
-	public NGuiUILabel playerHP;
-	public NGuiUILabel enemyHP;
-	public NGuiUILabel turnsLeftLabel;
-	public NGuiUILabel playerFloatingText;
-	public NGuiUILabel enemyFloatingText;
-	public NGuiUILabel playerGold;
-	public NGuiUILabel playerAttack;
-	public NGuiUILabel enemyAttack;
+	public UILabel playerHP;
+	public UILabel enemyHP;
+	public UILabel turnsLeftLabel;
+	public UILabel playerFloatingText;
+	public UILabel enemyFloatingText;
+	public UILabel playerGold;
+	public UILabel playerAttack;
+	public UILabel enemyAttack;
 	public SpriteRenderer playerSpriteRenderer;
 	public SpriteRenderer enemySpriteRenderer;
 	public ParticleSystem healParticles;
@@ -32,11 +32,11 @@ public class CombatController : MonoBehaviour
 	private Vector3 playerStartPosition = Vector3.zero;
 	private Vector3 enemyStartPosition = Vector3.zero;
 	private GameObject damageNumber;
-	private NGuiUILabel damageLabel;
+	private UILabel damageLabel;
 	private TweenAlpha damageAlpha;
 	private TweenPosition damagePosition;
 	private GameObject healNumber;
-	private NGuiUILabel healLabel;
+	private UILabel healLabel;
 	private TweenAlpha healAlpha;
 	private TweenPosition healPosition;
 	public Card actionQueueCardPrefab;
@@ -180,7 +180,7 @@ public class CombatController : MonoBehaviour
 		}
 		
 		if (damageLabel == null) {
-			damageLabel = damageNumber.GetComponent<NGuiUILabel>();
+			damageLabel = damageNumber.GetComponent<UILabel>();
 		}
 		
 		if (damageAlpha == null) {
@@ -213,7 +213,7 @@ public class CombatController : MonoBehaviour
 		}
 		
 		if (healLabel == null ) {
-			healLabel = healNumber.GetComponent<NGuiUILabel>();
+			healLabel = healNumber.GetComponent<UILabel>();
 		}
 		
 		if (healAlpha == null) {

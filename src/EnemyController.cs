@@ -9,13 +9,13 @@ using Newtonsoft.Json;
 public class EnemyController : MonoBehaviour
 {
     // GUI References
-    public NGuiUILabel fancyRoundLabel;
+    public UILabel fancyRoundLabel;
 
     // Public references
     public TextAsset enemyJsonData;
-    public NGuiUILabel currentRoundLabel;
-    public NGuiUILabel currentDungeonLabel;
-    public NGuiUILabel currentDifficultyLabel;
+    public UILabel currentRoundLabel;
+    public UILabel currentDungeonLabel;
+    public UILabel currentDifficultyLabel;
     
     // Private references
     private CombatController combatController;

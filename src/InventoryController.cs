@@ -7,13 +7,13 @@ using System.Text;
 /// </summary>
 public class InventoryController : MonoBehaviour
 {
-    public NGuiUILabel bonusLine1;
-    public NGuiUILabel bonusLine2;
-    public NGuiUILabel bonusLine3;
-    public NGuiUILabel bonusLine4;
+    public UILabel bonusLine1;
+    public UILabel bonusLine2;
+    public UILabel bonusLine3;
+    public UILabel bonusLine4;
 
-    public NGuiUILabel descLine1;
-    public NGuiUILabel descLine2;
+    public UILabel descLine1;
+    public UILabel descLine2;
 
     private ItemBehavior jewelry;
     private ItemBehavior armor;

@@ -6,8 +6,8 @@ using UnityEngine;
 /// </summary>
 public class MuteSoundMusic : MonoBehaviour {
 	
-	public NGuiUILabel muteSoundLabel;
-	public NGuiUILabel muteMusicLabel;
+	public UILabel muteSoundLabel;
+	public UILabel muteMusicLabel;
     public float normalSoundLevel = 1f;
     public float normalMusicLevel = 0.8f;
     public float muteSoundLevel = 0.01f;

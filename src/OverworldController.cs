@@ -5,7 +5,7 @@ public class OverworldController : MonoBehaviour
 {
     public GameObject inventory;
     public GameObject questDescription;
-    public NGuiUILabel honorLevelLabel;
+    public UILabel honorLevelLabel;
 
     private int difficulty = 0;
 

@@ -8,8 +8,8 @@ public class SpawnAudio : MonoBehaviour {
 
 	public GameObject audioController;
 
-	public NGuiUILabel muteSoundLabel;
-	public NGuiUILabel muteMusicLabel;
+	public UILabel muteSoundLabel;
+	public UILabel muteMusicLabel;
     public float normalSoundLevel = 1f;
     public float normalMusicLevel = 0.8f;
     public float muteSoundLevel = 0.01f;

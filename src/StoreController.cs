@@ -8,10 +8,10 @@ using System;
 /// </summary>
 public class StoreController : MonoBehaviour
 {
-    public NGuiUILabel descLine1;
-    public NGuiUILabel descLine2;
-    public NGuiUILabel costLine;
-    public NGuiUILabel goldLine;
+    public UILabel descLine1;
+    public UILabel descLine2;
+    public UILabel costLine;
+    public UILabel goldLine;
     private bool storePopulated = false;
     private Inventory inventory;
 

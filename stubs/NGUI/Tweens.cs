@@ -40,7 +40,7 @@ public class TweenAlpha : UITweener
 
     protected override void Sample(float progress)
     {
-        GetComponent<NGuiUILabel>().alpha = from + (to - from) * progress;
+        GetComponent<UILabel>().alpha = from + (to - from) * progress;
     }
 }
 

@@ -3,7 +3,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public class NGuiUILabel : MonoBehaviour
+public class UILabel : MonoBehaviour
 {
     public string text = string.Empty;
     public Color color = Color.white;
