@@ -846,7 +846,7 @@ public class CombatController : MonoBehaviour
 					yield return new WaitForSeconds(attackStartTweenTime + attackEndTweenTime + 0.9f);
 				} else {
 					// An attack on a dead enemy still waits, so the queue keeps its pace.
-					yield return new WaitForSeconds(0.2f + 0.2f);
+					yield return new WaitForSeconds(attackStartTweenTime + attackEndTweenTime);
 				}
 				break;
 			case CardType.Potion:

@@ -144,7 +144,7 @@ public class EnemyController : MonoBehaviour
         }
         // Only the first four dungeon values get a name label; higher values keep whatever text
         // was there.
-        if (currentDungeonLabel != null && (int)currentDungeon <= 3)
+        if (currentDungeonLabel != null && currentDungeon <= DungeonLevel.BossZone)
         {
             currentDungeonLabel.text = currentDungeon.ToString();
             if (currentDungeon == DungeonLevel.BossZone)

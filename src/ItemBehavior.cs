@@ -20,64 +20,64 @@ public class Item
     public int Cost { get; set; }
     public int BaseValue { get; set; }
     /// <summary>
-    /// Builds the display name from Type and ItemSlot. Type 1 is healing, 2 strength, 3 wealth, and
-    /// slots run 1 to 4. Any other pair returns an empty string, not null.
+    /// Builds the display name from Type and ItemSlot: Heal items are of Healing, Damage items of
+    /// Strength and Gold items of Wealth. Any other pair returns an empty string, not null.
     /// </summary>
     public string ConstructName()
     {
         StringBuilder sb = new StringBuilder();
         
-        // Cases are matched by value, so their order here does not matter. Type 3 with slot 2
-        // gives "Crown of Wealth".
+        // Cases are matched by value, so their order here does not matter. Gold with the Armor
+        // slot gives "Crown of Wealth".
         switch(Type)
         {
-        case 3: //Wealth Items
+        case (int)ItemType.Gold: //Wealth Items
             switch(ItemSlot)
             {
-            case 1:
+            case (int)Slot.Jewelry:
                 sb.Append("Brooch of Wealth");
                 break;
-            case 2:
+            case (int)Slot.Armor:
                 sb.Append("Crown of Wealth");
                 break;
-            case 3:
+            case (int)Slot.Weapon:
                 sb.Append("Hammer of Wealth");
                 break;
-            case 4:
+            case (int)Slot.Shield:
                 sb.Append("Shield of Wealth");
                 break;
             }
             break;
-        case 1: //Healing Items
+        case (int)ItemType.Heal: //Healing Items
             switch(ItemSlot)
             {
-            case 1:
+            case (int)Slot.Jewelry:
                 sb.Append("Ring of Healing");
                 break;
-            case 2:
+            case (int)Slot.Armor:
                 sb.Append("Helmet of Healing");
                 break;
-            case 3:
+            case (int)Slot.Weapon:
                 sb.Append("Axe of Healing");
                 break;
-            case 4:
+            case (int)Slot.Shield:
                 sb.Append("Shield of Healing");
                 break;
             }
             break;
-        case 2: //Strength Items
+        case (int)ItemType.Damage: //Strength Items
             switch(ItemSlot)
             {
-            case 1:
+            case (int)Slot.Jewelry:
                 sb.Append("Locket of Strength");
                 break;
-            case 2:
+            case (int)Slot.Armor:
                 sb.Append("Armor of Strength");
                 break;
-            case 3:
+            case (int)Slot.Weapon:
                 sb.Append("Sword of Strength");
                 break;
-            case 4:
+            case (int)Slot.Shield:
                 sb.Append("Shield of Strength");
                 break;
             }

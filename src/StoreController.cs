@@ -55,50 +55,50 @@ public class StoreController : MonoBehaviour
                 if (i == 1)
                 {
                     // Spot 1 always holds Damage gear in the Armor, Jewelry or Weapon slot.
-                    int[] slots = new int[] { 2, 1, 3 };
+                    int[] slots = new int[] { (int)Slot.Armor, (int)Slot.Jewelry, (int)Slot.Weapon };
                     item.ItemSlot = slots[UnityEngine.Random.Range(0, slots.Length)];
-                    item.Type = 2;
+                    item.Type = (int)ItemType.Damage;
                 }
                 if (i == 2)
                 {
                     // Spot 2 always holds Gold gear, in any of the four slots.
-                    int[] slots = new int[] { 2, 1, 4, 3 };
+                    int[] slots = new int[] { (int)Slot.Armor, (int)Slot.Jewelry, (int)Slot.Shield, (int)Slot.Weapon };
                     item.ItemSlot = slots[UnityEngine.Random.Range(0, slots.Length)];
-                    item.Type = 3;
+                    item.Type = (int)ItemType.Gold;
                 }
                 if (i == 3)
                 {
                     // Spot 3 always holds Heal gear and is never a Weapon.
-                    int[] slots = new int[] { 2, 1, 4 };
+                    int[] slots = new int[] { (int)Slot.Armor, (int)Slot.Jewelry, (int)Slot.Shield };
                     item.ItemSlot = slots[UnityEngine.Random.Range(0, slots.Length)];
-                    item.Type = 1;
+                    item.Type = (int)ItemType.Heal;
                 }
                 if (i == 4)
                 {
                     item.Type = UnityEngine.Random.Range(1, Enum.GetNames(typeof(ItemType)).Length);
-                    if (item.Type == 1)
+                    if (item.Type == (int)ItemType.Heal)
                     {
-                        int[] slots = new int[] { 2, 1, 3 };
+                        int[] slots = new int[] { (int)Slot.Armor, (int)Slot.Jewelry, (int)Slot.Weapon };
                         item.ItemSlot = slots[UnityEngine.Random.Range(0, slots.Length)];
-                        item.Type = 2;
+                        item.Type = (int)ItemType.Damage;
                     }
-                    else if (item.Type == 2)
+                    else if (item.Type == (int)ItemType.Damage)
                     {
-                        int[] slots = new int[] { 2, 1, 4, 3 };
+                        int[] slots = new int[] { (int)Slot.Armor, (int)Slot.Jewelry, (int)Slot.Shield, (int)Slot.Weapon };
                         item.ItemSlot = slots[UnityEngine.Random.Range(0, slots.Length)];
-                        item.Type = 3;
+                        item.Type = (int)ItemType.Gold;
                     }
-                    else if (item.Type == 3)
+                    else if (item.Type == (int)ItemType.Gold)
                     {
-                        int[] slots = new int[] { 2, 1, 4 };
+                        int[] slots = new int[] { (int)Slot.Armor, (int)Slot.Jewelry, (int)Slot.Shield };
                         item.ItemSlot = slots[UnityEngine.Random.Range(0, slots.Length)];
-                        item.Type = 1;
+                        item.Type = (int)ItemType.Heal;
                     }
                 }
                 // Damage gear outside the Weapon slot is always Plus.
-                if (item.Type == 2 && item.ItemSlot != 3)
+                if (item.Type == (int)ItemType.Damage && item.ItemSlot != (int)Slot.Weapon)
                 {
-                    item.Bonus = 2;
+                    item.Bonus = (int)ItemBonus.Plus;
                 }
                 int minValue = MinItemValue(item);
                 int maxValue = MaxItemValue(item);
@@ -114,11 +114,11 @@ public class StoreController : MonoBehaviour
                 item.Value = item.BaseValue;
                 // Plus Heal grants ten times the rolled value and Plus Gold five times, so a roll
                 // of 3 becomes 30 or 15. Cost still uses BaseValue.
-                if (item.Type == 1 && item.Bonus == 2)
+                if (item.Type == (int)ItemType.Heal && item.Bonus == (int)ItemBonus.Plus)
                 {
                     item.Value *= 10;
                 }
-                if (item.Type == 3 && item.Bonus == 2)
+                if (item.Type == (int)ItemType.Gold && item.Bonus == (int)ItemBonus.Plus)
                 {
                     item.Value *= 5;
                 }
@@ -177,7 +177,7 @@ public class StoreController : MonoBehaviour
             dungeon = PlayerPrefs.GetInt("COMBAT_DUNGEON");
         }
 
-        int cost = item.Bonus == 2 ? 75 : 150;
+        int cost = item.Bonus == (int)ItemBonus.Plus ? 75 : 150;
         cost *= item.BaseValue;
         int minVal = MinItemValue(item);
         // A roll at the minimum gets factor 1. Each step above it multiplies the cost by about
@@ -198,7 +198,7 @@ public class StoreController : MonoBehaviour
         int difficulty = 1;
         int dungeon = 0;
 
-        minVal = item.Bonus == 2 ? 1 : 2;
+        minVal = item.Bonus == (int)ItemBonus.Plus ? 1 : 2;
 
         if (PlayerPrefs.HasKey("COMBAT_DIFFICULTY"))
         {
