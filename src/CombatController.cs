@@ -224,7 +224,7 @@ public class CombatController : MonoBehaviour
 			healPosition = healNumber.GetComponent<TweenPosition>();
 		}
 		
-		healLabel.text = heal.ToString();
+		healLabel.text = heal;
 		healAlpha.ResetToBeginning();
 		healAlpha.PlayForward();
 		healPosition.ResetToBeginning();

@@ -181,7 +181,7 @@ public class EnemyController : MonoBehaviour
     public void SpawnNextEnemy()
     {
         UpdateRoundGUI();
-        if ((int)currentDungeon == (int)DungeonLevel.Tutorial)
+        if (currentDungeon == DungeonLevel.Tutorial)
         {
             GameObject.FindGameObjectWithTag("Environment").GetComponent<DecideBGTiles>().ShowTutorialTiles();
         }

@@ -181,7 +181,7 @@ public class GameController : MonoBehaviour
 		
 		// A tap must not overwrite lastMove, because the spawn edge and spawn offset follow the
 		// last swipe.
-		if ((int)dir != (int)TouchEvent.Tap)
+		if (dir != TouchEvent.Tap)
 			lastMove = dir;
  
 		switch (dir)

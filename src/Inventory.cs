@@ -17,7 +17,6 @@ public class Inventory : MonoBehaviour {
 
 	public GameObject itemPrefab;
 	
-	private static Dictionary<string,int> sg;
 	private bool filledInv = false;
  
 	/// <summary>
