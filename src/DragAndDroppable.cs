@@ -63,7 +63,7 @@ public class DragAndDroppable : UIDragDropItem
                     // "Item".
                     bool thereIsItem = DoesContainerHaveItem(parentContainer.transform);
 
-                    // This repeats the check from line 53 with the same arguments, so it adds
+                    // This repeats the canReceiveItem check with the same arguments, so it adds
                     // nothing beyond thereIsItem. It also calls Equipped a second time for
                     // equipment slots.
                     bool canBeReciprocated = thereIsItem && DoesContainerAcceptItem(item, parentContainer.transform);
@@ -201,7 +201,7 @@ public class DragAndDroppable : UIDragDropItem
                     {
                         Debug.Log("NO SWAPPING");
                         // The ?? here compares C# references, so a destroyed but non-null Unity
-                        // target would still be picked. Line 80 uses Unity's != instead.
+                        // target would still be picked. The swap branch uses Unity's != instead.
                         mTrans.parent = parentContainer.reparentTarget ?? parentContainer.transform;
                         mTrans.localPosition = Vector3.zero;
 
