@@ -260,20 +260,20 @@ public class EnemyController : MonoBehaviour
         // Read in the enemy templates
         foreach( KeyValuePair< string, Enemy > entry in enemyTemplates )
         {
-            float constant = 0;
-            float constant2 = 0;
+            float healthGrowth = 0;
+            float damageGrowth = 0;
 
             if (difficulty > 1)
             {
                 // At difficulty 2, 0.08*4 + 0.21*2 = 0.74, so max health grows by the floor of
                 // 74%.
-                constant = (0.08f * difficulty * difficulty) + (0.21f * difficulty);
+                healthGrowth = (0.08f * difficulty * difficulty) + (0.21f * difficulty);
                 // At difficulty 2, 1.5333 + 29/30 + 0.8 = 3.3, so damage 10 becomes 10 + 33 = 43.
-                constant2 = (1.5333333f) + (29f / (15f * difficulty)) + (2f * difficulty / 5f);
+                damageGrowth = (1.5333333f) + (29f / (15f * difficulty)) + (2f * difficulty / 5f);
             }
 
-            enemyTemplates[entry.Key].damage = enemyTemplates[entry.Key].damage + Mathf.FloorToInt((constant2 * enemyTemplates[entry.Key].damage));
-            enemyTemplates[entry.Key].maxHealth = enemyTemplates[entry.Key].maxHealth + Mathf.FloorToInt(enemyTemplates[entry.Key].maxHealth * constant);
+            enemyTemplates[entry.Key].damage = enemyTemplates[entry.Key].damage + Mathf.FloorToInt((damageGrowth * enemyTemplates[entry.Key].damage));
+            enemyTemplates[entry.Key].maxHealth = enemyTemplates[entry.Key].maxHealth + Mathf.FloorToInt(enemyTemplates[entry.Key].maxHealth * healthGrowth);
             // Loot uses the already-scaled damage and health, so it must come after both; at
             // difficulty 1 it is (damage + maxHealth) * 2.
             enemyTemplates[entry.Key].loot = ((enemyTemplates[entry.Key].damage + enemyTemplates[entry.Key].maxHealth) * difficulty * 2);

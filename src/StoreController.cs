@@ -248,15 +248,15 @@ public class StoreController : MonoBehaviour
     /// <summary>
     /// Returns 0 at difficulty 1 or below, otherwise difficulty minus 1, so difficulty 3 gives 2.
     /// </summary>
-    private int itemValueDifficultyBonus(int d)
+    private int itemValueDifficultyBonus(int difficulty)
     {
-        int minVal = 0;
-        if (d > 1)
+        int bonus = 0;
+        if (difficulty > 1)
         {
-            minVal = Mathf.Max(1, Mathf.FloorToInt(1 * (d - 1)));
+            bonus = Mathf.Max(1, Mathf.FloorToInt(1 * (difficulty - 1)));
         }
 
-        return minVal;
+        return bonus;
     }
 
     public void UpdateGoldCounter()
